@@ -403,9 +403,9 @@ namespace SNSSearchToolBar
 
 		private void toolStripComboBox_検索キーワード_KeyDown( object sender, KeyEventArgs e )
 		{
-			// A modifier changes the string, for example to "Return, Shift", so only a bare Enter
-			// starts a search.
-			if( e.KeyData.ToString() == "Return" )
+			// A modifier changes KeyData, for example to Keys.Return | Keys.Shift, so only a bare
+			// Enter starts a search.
+			if( e.KeyData == Keys.Return )
 			{
 				if( this.toolStripComboBox_検索キーワード.Focused )
 				{
