@@ -463,9 +463,9 @@ namespace SNSSearchToolBar
 			this.ary_履歴 = Form_設定.get_履歴();
 
 			string strUrl = string.Empty;
-			// The engine is chosen by the button's Text, so this must match the menu item Text
-			// exactly.
-			if( this.toolStripDropDownButton_検索エンジン.Text == "Google" )
+			// The engine is chosen by the button's Text. Google is used unless it shows Yahoo, as
+			// when no engine is saved yet and the button keeps its designer text.
+			if( this.toolStripDropDownButton_検索エンジン.Text != "Yahoo" )
 			{
 				strUrl = "http://www.google.co.jp/search";
 			}
@@ -481,7 +481,7 @@ namespace SNSSearchToolBar
 			string strIe = "UTF-8";
 			string strOe = "UTF-8";
 
-			if( this.toolStripDropDownButton_検索エンジン.Text == "Google" )
+			if( this.toolStripDropDownButton_検索エンジン.Text != "Yahoo" )
 			{
 				strUrl += "?q=" + System.Web.HttpUtility.UrlEncode( strKeyword );
 			}

@@ -131,7 +131,8 @@ public class SNSSearchToolBarTests : IDisposable
 		onKeyDown.Invoke( Keyword.ComboBox, new object[] { new KeyEventArgs( Keys.Return | Keys.Shift ) } );
 		Assert.Equal( "", output.ToString() );
 		onKeyDown.Invoke( Keyword.ComboBox, new object[] { new KeyEventArgs( Keys.Return ) } );
-		Assert.StartsWith( "Navigate ", output.ToString() );
+		// No engine is saved yet, so the search goes to Google.
+		Assert.StartsWith( "Navigate http://www.google.co.jp/search?q=cat+", output.ToString() );
 	}
 
 	[Fact]
