@@ -469,7 +469,7 @@ namespace SNSSearchToolBar
 			{
 				strUrl = "http://www.google.co.jp/search";
 			}
-			else if( this.toolStripDropDownButton_検索エンジン.Text == "Yahoo" )
+			else
 			{
 				strUrl = "search.yahoo.co.jp/search";
 			}
@@ -485,7 +485,7 @@ namespace SNSSearchToolBar
 			{
 				strUrl += "?q=" + System.Web.HttpUtility.UrlEncode( strKeyword );
 			}
-			else if( this.toolStripDropDownButton_検索エンジン.Text == "Yahoo" )
+			else
 			{
 				strUrl += "?p=" + System.Web.HttpUtility.UrlEncode( strKeyword );
 			}
